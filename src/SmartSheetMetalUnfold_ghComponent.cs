@@ -66,6 +66,8 @@ namespace SmartSheetMetalUnfold_gh
         /// to store data in output parameters.</param>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
+            textList.Clear();
+            locationList.Clear();
             // A missing brep stops the solve before any native call is made.
             Brep brep = new Brep();
             if(!DA.GetData(0,ref brep))
@@ -138,8 +140,6 @@ namespace SmartSheetMetalUnfold_gh
             // num counts only the contour curves; the array holds num + 1 pointers, the extra one
             // being the outer boundary.
             UnsafeNativeMethods.SUnrollMain_gh(ptrBrep, kfactor, show_bendingLine, show_fold_line, show_bending_dir,flip_bending_dir, out is_licensed,out crvArray, out num,out xLoc,out yLoc,out bendingDirStr,out arrLen);
-            // Returning here leaves the text lists from the previous solve, so old labels can
-            // still be drawn.
             if(num == 0)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "No 2D contour is generated, please check your model!");
@@ -172,8 +172,6 @@ namespace SmartSheetMetalUnfold_gh
             DA.SetDataList(1, listOfOuterCrvs);
 
             //Set bending direction text 
-            textList.Clear();
-            locationList.Clear();
                 
             //A DOUBLE ARRAY STORE THE LOCATION OF TEXT 
 

@@ -114,6 +114,9 @@ namespace SmartSheetMetalUnfold_gh.Tests
             StringWriter drawn = new StringWriter();
             Console.SetOut(drawn);
             component.DrawViewportWires(new GH_PreviewArgs(new DisplayPipeline()));
+            component.Params.Input[0].SetPersistentData(new Brep());
+            component.ComputeData();
+            component.DrawViewportWires(new GH_PreviewArgs(new DisplayPipeline()));
             Console.SetOut(console);
 
             Assert.Equal("UP 90.0 at (50, -1.178, 0)\nUP 90.0 at (50, 41.178, 0)\n", drawn.ToString());
