@@ -134,30 +134,30 @@ namespace SmartSheetMetalUnfold_gh
             IntPtr yLoc = IntPtr.Zero;
             IntPtr bendingDirStr = IntPtr.Zero;
             int arrLen = 0;
-            int num = 0;
+            int numCrvs = 0;
 
 
-            // num counts only the contour curves; the array holds num + 1 pointers, the extra one
-            // being the outer boundary.
-            UnsafeNativeMethods.SUnrollMain_gh(ptrBrep, kfactor, show_bendingLine, show_fold_line, show_bending_dir,flip_bending_dir, out is_licensed,out crvArray, out num,out xLoc,out yLoc,out bendingDirStr,out arrLen);
-            if(num == 0)
+            // numCrvs counts only the contour curves; the array holds numCrvs + 1 pointers, the extra
+            // one being the outer boundary.
+            UnsafeNativeMethods.SUnrollMain_gh(ptrBrep, kfactor, show_bendingLine, show_fold_line, show_bending_dir,flip_bending_dir, out is_licensed,out crvArray, out numCrvs,out xLoc,out yLoc,out bendingDirStr,out arrLen);
+            if(numCrvs == 0)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "No 2D contour is generated, please check your model!");
                 return;
             }
           
-            List<Curve> list = new List<Curve>();
+            List<Curve> listOfCrvs = new List<Curve>();
 
             //convert c++ curves into list of curve 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < numCrvs; i++)
             {
                 // Each slot holds one native curve pointer, read at offset i * IntPtr.Size to
                 // follow 32 or 64 bit pointer width.
                 Curve curve  = Rhino.Runtime.Interop.CreateFromNativePointer(Marshal.ReadIntPtr(crvArray, i * IntPtr.Size)) as Curve;
-                list.Add(curve);
+                listOfCrvs.Add(curve);
             }
             //END
-            if (!DA.SetDataList(0, list))
+            if (!DA.SetDataList(0, listOfCrvs))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "No 2D contour is generated!");
             }
@@ -166,7 +166,7 @@ namespace SmartSheetMetalUnfold_gh
             //The memory structure of the returned curves is 
             //[curve1->curve2->curve3->.....->curven->outermostborder]
 
-            Curve curveOuter = Rhino.Runtime.Interop.CreateFromNativePointer(Marshal.ReadIntPtr(crvArray, num * IntPtr.Size)) as Curve;
+            Curve curveOuter = Rhino.Runtime.Interop.CreateFromNativePointer(Marshal.ReadIntPtr(crvArray, numCrvs * IntPtr.Size)) as Curve;
             List<Curve> listOfOuterCrvs = new List<Curve>();
             listOfOuterCrvs.Add(curveOuter);
             DA.SetDataList(1, listOfOuterCrvs);
